@@ -7,7 +7,7 @@ namespace EasyMobile
     public static class Advertising
     {
         static bool adsRemoved;
-        /// <summary>Only a test sets this.</summary>
+        // Only a test sets this.
         public static bool rewardedAdReady;
         public static event Action AdsRemoved;
 

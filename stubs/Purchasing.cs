@@ -6,8 +6,8 @@ using System.Collections.Generic;
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { }
     public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
 
     public interface IStoreListener
@@ -44,7 +44,7 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        /// <summary>Only a test sets this; it makes the next purchase go through.</summary>
+        // Only a test sets this; it makes the next purchase go through.
         public static bool nextPurchasePaid;
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)

@@ -22,14 +22,13 @@ namespace UnityEngine
         static readonly List<Routine> routines = new List<Routine>();
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        /// <summary>Makes an object a prefab that Resources.Load finds at the path.</summary>
         public static void Register(string path, GameObject prefab)
         {
             prefabs[path] = prefab;
             roots.Remove(prefab);
         }
 
-        /// <summary>Runs frames of 1/60 s for the given time: Start, coroutines, delayed Destroy.</summary>
+        // The call Unity lacks: frames of 1/60 s for the given time (Start, coroutines, delayed Destroy).
         public static void RunFrames(float seconds)
         {
             for (int n = (int)Math.Round(seconds * 60); n > 0; n--)
@@ -52,7 +51,7 @@ namespace UnityEngine
         }
 
         internal static IEnumerable<GameObject> Active(IEnumerable<GameObject> list) =>
-            list.Where(g => g.activeSelf).ToList().SelectMany(g => Active(g.transform.children).Prepend(g));
+            list.Where(g => g.activeSelf).SelectMany(g => Active(g.transform.children).Prepend(g));
 
         static IEnumerable<MonoBehaviour> Behaviours(IEnumerable<GameObject> list) =>
             Active(list).SelectMany(g => g.components).OfType<MonoBehaviour>();
@@ -359,12 +358,11 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>A prefab the host registered, or a text file under the build's Resources folder.</summary>
         public static T Load<T>(string path) where T : Object
         {
             if (Engine.prefabs.TryGetValue(path, out var prefab)) return prefab as T;
             var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
-            return File.Exists(file) ? new TextAsset { name = path, text = File.ReadAllText(file) } as T : null;
+            return File.Exists(file) ? new TextAsset { text = File.ReadAllText(file) } as T : null;
         }
     }
 
@@ -378,7 +376,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        /// <summary>Destroys the scene's objects but the kept ones and has the host build the named scene.</summary>
         public static void LoadScene(string sceneName)
         {
             foreach (var g in Engine.roots.Where(g => !g.kept).ToList()) Object.Destroy(g);
