@@ -105,26 +105,18 @@ namespace UnityEngine
         // As in Unity, a destroyed object equals null.
         public static bool operator ==(Object a, Object b) => a is null || a.destroyed ? b is null || b.destroyed : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public override bool Equals(object other) => base.Equals(other);
-        public override int GetHashCode() => base.GetHashCode();
 
         static GameObject Of(Object o) => o as GameObject ?? ((Component)o).gameObject;
 
-        public static T Instantiate<T>(T original) where T : Object
+        public static T Instantiate<T>(T original, Vector3? position = null, Quaternion rotation = default) where T : Object
         {
             var map = new Dictionary<Object, Object>();
             var copy = Copy(Of(original), map);
             copy.name += "(Clone)";
+            copy.transform.localPosition = position ?? copy.transform.localPosition;
             foreach (var c in map.Values.OfType<Component>()) Engine.Repoint(c, map);
             Engine.Wake(copy);
             return (T)map[original];
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = Instantiate(original);
-            Of(copy).transform.position = position;
-            return copy;
         }
 
         static GameObject Copy(GameObject original, Dictionary<Object, Object> map)
@@ -137,7 +129,6 @@ namespace UnityEngine
             {
                 var clone = (Component)c.MemberwiseClone();
                 clone.gameObject = copy;
-                if (clone is MonoBehaviour b) b.awoken = b.started = false;
                 copy.components.Add(clone);
                 map[c] = clone;
             }
