@@ -138,10 +138,14 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0)
         {
-            if (t > 0) Engine.doomed.Add((obj, Time.time + t - 0.001f));
-            else if (obj is Component c) c.gameObject.components.Remove(c);
+            if (t > 0)
+            {
+                Engine.doomed.Add((obj, Time.time + t - 0.001f));
+                return;
+            }
+            if (obj is Component c) c.gameObject.components.Remove(c);
             else ((GameObject)obj).transform.SetParent(null);
-            if (t <= 0) Mark(obj);
+            Mark(obj);
         }
 
         static void Mark(Object o)
