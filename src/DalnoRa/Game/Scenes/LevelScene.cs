@@ -71,11 +71,11 @@ namespace DalnoRa.Game.Scenes
             }
 
 
-            int nextLevelF = PlayerPrefs.GetInt("next_level");
+            int nextLevel = PlayerPrefs.GetInt("next_level");
 
             // The "next" flag defaults to 1 and is cleared before any popup opens. The start popup
             // therefore appears once, until something sets the flag back to 1.
-            if (nextLevelF > 1 && PlayerPrefs.GetInt("next", 1) == 1)
+            if (nextLevel > 1 && PlayerPrefs.GetInt("next", 1) == 1)
             {
                 PlayerPrefs.SetInt("next", 0);
 
@@ -125,9 +125,9 @@ namespace DalnoRa.Game.Scenes
             avatar.transform.SetParent(scrollView.transform, false);
 
             // 0 indicates a new start
-            if (nextLevelF == 0)
+            if (nextLevel == 0)
             {
-                nextLevelF = 1;
+                nextLevel = 1;
             }
 
             LevelButton avatarLevelButton = null;
@@ -136,7 +136,7 @@ namespace DalnoRa.Game.Scenes
             foreach (LevelButton levelButton in scrollView.GetComponentsInChildren<LevelButton>())
             {
                 // We found the right nextLevel
-                if (levelButton.numLevel == nextLevelF)
+                if (levelButton.numLevel == nextLevel)
                 {
                     avatarLevelButton = levelButton;
                     break;
@@ -205,8 +205,7 @@ namespace DalnoRa.Game.Scenes
             }
 
             // give bonus coins at certain scores
-            var v = 100;
-            var v2 = PuzzleMatchManager.instance;
+            var bonusCoins = 100;
             // At most one milestone is granted per scene start, each worth 100 coins. The first
             // bonus fires whenever "firstScoreBonus" is not 10000 and it seeds "scoreBonus" with
             // 25000. Each later branch moves it to the next step. For example, a total of 60000 on
@@ -217,63 +216,63 @@ namespace DalnoRa.Game.Scenes
                 PlayerPrefs.SetInt("firstScoreBonus", 10000);
                 PlayerPrefs.SetInt("scoreBonus", 25000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
             }
             else if (scoretotal > 25000 && PlayerPrefs.GetInt("scoreBonus", 0) == 25000)
             {
                 PlayerPrefs.SetInt("scoreBonus", 50000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
             }
             else if (scoretotal > 50000 && PlayerPrefs.GetInt("scoreBonus", 0) == 50000)
             {
                 PlayerPrefs.SetInt("scoreBonus", 75000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
             }
             else if (scoretotal > 75000 && PlayerPrefs.GetInt("scoreBonus", 0) == 75000)
             {
                 PlayerPrefs.SetInt("scoreBonus", 100000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
             }
             else if (scoretotal > 100000 && PlayerPrefs.GetInt("scoreBonus", 0) == 100000)
             {
                 PlayerPrefs.SetInt("scoreBonus", 125000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
             }
             else if (scoretotal > 125000 && PlayerPrefs.GetInt("scoreBonus", 0) == 125000)
             {
                 PlayerPrefs.SetInt("scoreBonus", 150000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
             }
             else if (scoretotal > 150000 && PlayerPrefs.GetInt("scoreBonus", 0) == 150000)
             {
                 PlayerPrefs.SetInt("scoreBonus", 200000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
             }
             else if (scoretotal > 200000 && PlayerPrefs.GetInt("scoreBonus", 0) == 200000)
             {
                 PlayerPrefs.SetInt("scoreBonus", 250000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
               
             }
             else if (scoretotal > 250000 && PlayerPrefs.GetInt("scoreBonus", 0) == 250000)
             {
                 PlayerPrefs.SetInt("scoreBonus", 300000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
   
             }
             else if (scoretotal > 300000 && PlayerPrefs.GetInt("scoreBonus", 0) == 300000)
             {
                 PlayerPrefs.SetInt("scoreBonus", 500000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
                    
             }
             else if (scoretotal > 500000 && PlayerPrefs.GetInt("scoreBonus", 0) == 500000)
@@ -281,7 +280,7 @@ namespace DalnoRa.Game.Scenes
                 // Once "scoreBonus" is 1000000, no branch matches and no further bonus is given.
                 PlayerPrefs.SetInt("scoreBonus", 1000000);
                 OpenPopup<AlertPopup>("Popups/AlertPopupBonus");
-                v2.coinsSystem.BuyCoins(v);
+                PuzzleMatchManager.instance.coinsSystem.BuyCoins(bonusCoins);
                  
             }
         }
