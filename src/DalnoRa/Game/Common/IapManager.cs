@@ -70,10 +70,10 @@ namespace DalnoRa.Game.Common
                     BuyCoinsPopup buyCoinsPopup = UnityEngine.Object.FindObjectOfType<BuyCoinsPopup>();
                     if (buyCoinsPopup != null)
                     {
-                        buyCoinsPopup.GetComponent<BuyCoinsPopup>().CloseLoadingPopup();
-                        buyCoinsPopup.GetComponent<BuyCoinsPopup>().parentScene.OpenPopup<AlertPopup>("Popups/AlertPopup2",
+                        buyCoinsPopup.CloseLoadingPopup();
+                        buyCoinsPopup.parentScene.OpenPopup<AlertPopup>("Popups/AlertPopup2",
                         popup => {
-                            popup.SetTitle("" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("Purchase"));
+                            popup.SetTitle(GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("Purchase"));
                             popup.SetText(string.Format(GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("Youpurchased") + " {0} " + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("coins!"), catalogProduct.numCoins));
                         }, false);
                     }
@@ -91,11 +91,11 @@ namespace DalnoRa.Game.Common
             BuyCoinsPopup buyCoinsPopup = UnityEngine.Object.FindObjectOfType<BuyCoinsPopup>();
             if (buyCoinsPopup != null)
             {
-                buyCoinsPopup.GetComponent<BuyCoinsPopup>().CloseLoadingPopup();
-                buyCoinsPopup.GetComponent<BuyCoinsPopup>().parentScene.OpenPopup<AlertPopup>("Popups/AlertPopup2",
+                buyCoinsPopup.CloseLoadingPopup();
+                buyCoinsPopup.parentScene.OpenPopup<AlertPopup>("Popups/AlertPopup2",
                 popup => {
 
-                    popup.SetTitle("" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("error"));
+                    popup.SetTitle(GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("error"));
                     popup.SetText(string.Format("{1}", product.metadata.localizedTitle, GetPurchaseFailureReasonString(reason)));
                 }, false);
             }
@@ -106,23 +106,23 @@ namespace DalnoRa.Game.Common
             switch (reason)
             {
                 case PurchaseFailureReason.DuplicateTransaction:
-                    return "" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("DuplicateTransaction");
+                    return GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("DuplicateTransaction");
                 case PurchaseFailureReason.ExistingPurchasePending:
-                    return "" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("ExistingPurchasePending");
+                    return GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("ExistingPurchasePending");
                 case PurchaseFailureReason.PaymentDeclined:
-                    return "" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("PaymentDeclined");
+                    return GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("PaymentDeclined");
                 case PurchaseFailureReason.ProductUnavailable:
-                    return "" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("ProductUnavailable");
+                    return GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("ProductUnavailable");
                 case PurchaseFailureReason.PurchasingUnavailable:
-                    return "" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("PurchasingUnavailable");
+                    return GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("PurchasingUnavailable");
                 case PurchaseFailureReason.SignatureInvalid:
-                    return "" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("SignatureInvalid");
+                    return GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("SignatureInvalid");
                 case PurchaseFailureReason.Unknown:
-                    return "" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("Unknown");
+                    return GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("Unknown");
                 case PurchaseFailureReason.UserCancelled:
-                    return "" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("UserCancelled");
+                    return GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("UserCancelled");
                 default:
-                    return "" + GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("Unknown");
+                    return GameObject.Find("EasyMobile").GetComponent<LocalisationTexts>().GetLocalisedText("Unknown");
             }
         }
     }
