@@ -58,7 +58,7 @@ public class ParticlePlay : MonoBehaviour
         AudioSource AudioP1 = ImageAudio1.GetComponent<AudioSource>();
         AudioP1.Play();
 
-        Image1.gameObject.SetActive(false);
+        Image1.SetActive(false);
 
         // Only the spawned copy gets the colour, so the prefab asset keeps its own settings.
         ParticleSystem Particle1 = Instantiate(ParticleImage1, Image1.transform.position, Quaternion.identity);
@@ -107,7 +107,7 @@ public class ParticlePlay : MonoBehaviour
         AudioSource AudioP4 = ImageAudio4.GetComponent<AudioSource>();
         AudioP4.Play();
         
-        Image4.gameObject.SetActive(false);
+        Image4.SetActive(false);
 
         ParticleSystem Particle4 = Instantiate(ParticleImage4, Image4.transform.position, Quaternion.identity);
         var mainModule = Particle4.main;
@@ -133,7 +133,7 @@ public class ParticlePlay : MonoBehaviour
         AudioSource AudioP6 = ImageAudio6.GetComponent<AudioSource>();
         AudioP6.Play();
         
-        Image6.gameObject.SetActive(false);
+        Image6.SetActive(false);
 
         ParticleSystem Particle6 = Instantiate(ParticleImage6, Image6.transform.position, Quaternion.identity);
         var mainModule = Particle6.main;
@@ -150,7 +150,7 @@ public class ParticlePlay : MonoBehaviour
         AudioSource AudioP7 = ImageAudio7.GetComponent<AudioSource>();
         AudioP7.Play();
 
-        Image7.gameObject.SetActive(false);
+        Image7.SetActive(false);
 
         ParticleSystem Particle7 = Instantiate(ParticleImage7, Image7.transform.position, Quaternion.identity);
         var mainModule = Particle7.main;
@@ -176,7 +176,7 @@ public class ParticlePlay : MonoBehaviour
     {
         // This wait uses scaled time, so it is stretched or stopped by Time.timeScale.
         yield return new WaitForSeconds(2);
-        image.gameObject.SetActive(true);
+        image.SetActive(true);
     }
 
     IEnumerator BlockButton(GameObject image)
