@@ -40,7 +40,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_TotalScoreIsShownAndReported()
+    public void TotalScoreIsShownAndReported()
     {
         PlayerPrefs.SetInt("level_score_0", 100);
         PlayerPrefs.SetInt("level_score_500", 250);
@@ -52,7 +52,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_NextLevelPopupOpensOncePerSetting()
+    public void NextLevelPopupOpensOncePerSetting()
     {
         PlayerPrefs.SetInt("next_level", 3);
         PlayerPrefs.SetInt("num_lives", 2);
@@ -66,7 +66,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_MissingLevelAlertsAndNoLivesOffersLives()
+    public void MissingLevelAlertsAndNoLivesOffersLives()
     {
         PlayerPrefs.SetInt("next_level", 3);
         PlayerPrefs.SetInt("num_lives", 1);
@@ -80,7 +80,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_AvatarStandsAboveTheNextLevel()
+    public void AvatarStandsAboveTheNextLevel()
     {
         PlayerPrefs.SetInt("next_level", 4);
         Visit();
@@ -91,7 +91,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_AvatarWalksFromTheLastSelectedLevelAfterAnUnlock()
+    public void AvatarWalksFromTheLastSelectedLevelAfterAnUnlock()
     {
         PlayerPrefs.SetInt("next_level", 3);
         PuzzleMatchManager.instance.unlockedNextLevel = true;
@@ -108,7 +108,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_MilestonesGiveOneBonusPerVisit()
+    public void MilestonesGiveOneBonusPerVisit()
     {
         PlayerPrefs.SetInt("level_score_1", 60000);
         foreach (var (coins, bonus) in new[] { (100, true), (200, true), (300, true), (300, false) })
@@ -120,7 +120,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_SettingsOpen()
+    public void SettingsOpen()
     {
         Visit();
         Click("LevelScene", "OnSettingsButtonPressed");
@@ -128,7 +128,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_AdButtonsWaitForARewardedAd()
+    public void AdButtonsWaitForARewardedAd()
     {
         Visit();
         Click("LevelScene", "openFortuneWheel");
@@ -140,7 +140,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_TransitionFadesAndLoadsTheScene()
+    public void TransitionFadesAndLoadsTheScene()
     {
         PlayerPrefs.SetInt("next", 0);
         Click("SceneTransition", "PerformTransitionNext");
@@ -154,7 +154,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_DebugButtonsClearPrefsAndRemoveAds()
+    public void DebugButtonsClearPrefsAndRemoveAds()
     {
         PlayerPrefs.SetInt("next_level", 7);
         var removed = false;
@@ -168,7 +168,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_PictureBurstsIntoParticles()
+    public void PictureBurstsIntoParticles()
     {
         var particlePlay = Object.FindObjectOfType<ParticlePlay>();
         Click("ParticlePlay", "Play");
@@ -184,7 +184,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_Play3LocksItsButtonPlay2RecoloursPlay5Turns()
+    public void Play3LocksItsButtonPlay2RecoloursPlay5Turns()
     {
         var particlePlay = Object.FindObjectOfType<ParticlePlay>();
         var button = particlePlay.ImageAudio3.GetComponent<Button>();
@@ -211,7 +211,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_UnpaidPurchaseShowsTheReason()
+    public void UnpaidPurchaseShowsTheReason()
     {
         BuyInShop(0, false);
         Assert.Equal("The payment was declined.", TextOf("Text"));
@@ -220,7 +220,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_PaidPurchasesAddCoinsOrRemoveAds()
+    public void PaidPurchasesAddCoinsOrRemoveAds()
     {
         BuyInShop(1, true);
         Assert.Equal(1200, PlayerPrefs.GetInt("num_coins"));
